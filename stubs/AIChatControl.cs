@@ -40,12 +40,7 @@ public class AIChatControl : UserControl
 
     public DefaultBoolean FileUploadEnabled
     {
-        get;
-        set
-        {
-            field = value;
-            attach.Visible = value == DefaultBoolean.True;
-        }
+        set => attach.Visible = value == DefaultBoolean.True;
     }
 
     public ResponseContentFormat ContentFormat { get; set; }
@@ -78,15 +73,14 @@ public class AIChatControl : UserControl
             {
                 await foreach (var update in client.GetStreamingResponseAsync(history))
                 {
-                    answer += update.Text;
-                    transcript.Text = before + Render(answer);
+                    transcript.Text = before + Render(answer += update.Text);
                 }
             }
             else
             {
-                answer = (await client.GetResponseAsync(history)).Text;
+                transcript.Text = before + Render(answer = (await client.GetResponseAsync(history)).Text);
             }
-            transcript.Text = before + Render(answer) + Environment.NewLine;
+            transcript.AppendText(Environment.NewLine);
             history.Add(new ChatMessage(ChatRole.Assistant, answer));
         }
         catch (Exception error)

@@ -1,5 +1,5 @@
-// Stand-in for the language model behind IChatClient: no model or service can be reached here. It
-// answers from the conversation it is handed, with no network and no delays.
+// Stand-in for the language model behind IChatClient, which can't be reached here: it answers with its
+// model name, the last user message's text and the names of the files attached to it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +12,6 @@ using Microsoft.Extensions.AI;
 
 namespace Stubs;
 
-/// <summary>Answers with its model name, the last user message's text and the names of the files attached to it.</summary>
 public sealed class StandInChatClient(string modelName) : IChatClient
 {
     public Task<ChatResponse> GetResponseAsync(IEnumerable<ChatMessage> messages, ChatOptions? options = null, CancellationToken cancellationToken = default)

@@ -1,5 +1,5 @@
-// Stand-ins for the parts of the DevExpress UI suite that the library calls; the suite is served by
-// no registry here. Plain WinForms types and a service container, with called members only.
+// Stand-ins for the parts of the DevExpress UI suite that the library calls, and for MarkupString, whose
+// package has no .NET Framework build: none is served here. Called members only.
 using System;
 using System.Windows.Forms;
 
@@ -12,11 +12,8 @@ namespace DevExpress.XtraEditors
 
     public class XtraForm : Form { }
 
-    /// <summary>A drop-down list whose items are reached through <see cref="Properties"/>.</summary>
     public class ComboBoxEdit : ComboBox
     {
-        public ComboBoxEdit() => DropDownStyle = ComboBoxStyle.DropDownList;
-
         public ComboBoxEdit Properties => this;
     }
 }
@@ -30,10 +27,9 @@ namespace DevExpress.AIIntegration
 {
     public static class AIDesktopServices
     {
-        /// <summary>The container that chats created from now on resolve their client key against.</summary>
+        // The container that chats created from now on resolve their client key against.
         internal static IServiceProvider? Current;
 
-        /// <summary>Makes the registrations made so far the container of the chats created after this call.</summary>
         public static IServiceCollection AddDevExpressAIDesktop(this IServiceCollection services)
         {
             Current = services.BuildServiceProvider();
@@ -54,5 +50,13 @@ namespace DevExpress.AIIntegration.Blazor.Chat.WebView
         public string MarkdownText { get; } = markdownText;
 
         public MarkupString HtmlText { get; set; }
+    }
+}
+
+namespace Microsoft.AspNetCore.Components
+{
+    public readonly struct MarkupString(string value)
+    {
+        public override string ToString() => value;
     }
 }
