@@ -49,11 +49,10 @@ public class AIChatControl : UserControl
 
     private void Attach()
     {
-        using var dialog = new OpenFileDialog { Multiselect = true };
-        if (dialog.ShowDialog(this) != DialogResult.OK) return;
-        foreach (var path in dialog.FileNames)
+        using var dialog = new OpenFileDialog();
+        if (dialog.ShowDialog(this) == DialogResult.OK)
         {
-            files.Add(new DataContent(File.ReadAllBytes(path), "application/octet-stream") { Name = Path.GetFileName(path) });
+            files.Add(new DataContent(File.ReadAllBytes(dialog.FileName), "application/octet-stream") { Name = dialog.SafeFileName });
         }
     }
 
