@@ -62,11 +62,13 @@ public class JobTests
         var client = new StandInChatClient("own").AsBuilder().Use(
             (messages, options, next, token) => { calls.Add("whole" + messages.Count()); return next.GetResponseAsync(messages, options, token); },
             (messages, options, next, token) => { calls.Add("stream" + messages.Count()); return next.GetStreamingResponseAsync(messages, options, token); }).Build();
-        var host = new AIIntegrationBuilder().AddChatClient("A", client).UseStreaming(streaming).BuildControl();
+        var host = new AIIntegrationBuilder().AddChatClient("A", client).AddChatClient("B", client).UseStreaming(streaming).BuildControl();
         Two().BuildControl();
         Send(host, "one");
         Assert.Contains("own: two", Send(host, "two"));
-        Assert.Equal([call + 1, call + 3], calls);
+        Selector(host).SelectedIndex = 1;
+        Send(host, "three");
+        Assert.Equal([call + 1, call + 3, call + 1], calls);
     }
 
     [Fact]
