@@ -29,10 +29,10 @@ public class JobTests
     // Types into the shown chat, presses Send and returns the transcript's last line.
     private static string Send(Control host, string text)
     {
-        var boxes = All(Shown(host)).OfType<TextBox>().ToList();
-        boxes.Single(b => !b.ReadOnly).Text = text;
-        All(Shown(host)).OfType<Button>().Single(b => b.Text == "Send").PerformClick();
-        return boxes.Single(b => b.ReadOnly).Lines.Last(l => l.Length > 0);
+        var controls = All(Shown(host)).ToList();
+        controls.OfType<TextBox>().Single(b => !b.ReadOnly).Text = text;
+        controls.OfType<Button>().Single(b => b.Text == "Send").PerformClick();
+        return controls.OfType<TextBox>().Single(b => b.ReadOnly).Lines.Last(l => l.Length > 0);
     }
 
     [Fact]
